@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LoadMainMenu : MonoBehaviour 
+{
+	public void Load()
+	{
+		Application.LoadLevel(0);        
+	}
+}
