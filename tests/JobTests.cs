@@ -155,4 +155,77 @@ public class JobTests : GameTest {
         Run("0.5");
         Assert.Equal(90, tile.transform.rotation.eulerAngles.y, 0);
     }
+
+    [Fact]
+    public void Goat_LaserFindsTheOwlTracksAndHurtsIt_ItsKillsGiveItHornsAndTrophies() {
+        Run("NewGame", "2.2 Horizontal=1", "0.5 Jump=1 Horizontal=1", "0.3 Horizontal=1");
+        LineRenderer beam = Find<Goat>().GetComponentInChildren<LineRenderer>();
+        for (int i = 0; i < 500 && !beam.enabled; i++) Run("0.02");
+        Assert.True(beam.enabled);
+        Assert.True((beam.positions.Last() - Owl.transform.position).magnitude < 1);
+        Run("0.1");
+        Assert.True(Owl.GetComponent<PlayerMovement>().SmokeFX.emissionRate > 0);
+        for (int i = 0; i < 100 && PlayerPrefs.GetInt("Level1_Goat") == 0; i++) Run("0.02");
+        Assert.Equal(1, PlayerPrefs.GetInt("Level1_Goat"));
+        Assert.All(Object.FindObjectsOfType<FerretController>(), f => Assert.Equal(FerretController.MindState.Celebrating, f.mindState));
+        Assert.Equal(3, Object.FindObjectsOfType<PresentThrower>().Length);
+
+        Run("2.1");
+        Assert.NotNull(GameObject.Find("Goat_trophies"));
+        Assert.False(GameObject.Find("Goat").transform.GetChild(1).GetChild(0).gameObject.activeSelf);
+        PlayerPrefs.SetInt("Level1_Goat", 5);
+        Run("0.02 Pause=1", "ResumeGame");
+        Assert.True(GameObject.Find("Goat").transform.GetChild(1).GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Death_OnTheSpikesTheOwlBreaksUp_TheLevelRestartsWithScoreAndFoundTrapsKept() {
+        PlayUntil("Back to the hammock posts");
+        PlayerPrefs.SetInt(Constants.GetString(Constants.PlayerStats.Score), 1);
+        Run("1 Horizontal=-1");
+        Assert.NotNull(GameObject.Find("owl_debris_4"));
+        Assert.Equal(7, Pref(Constants.PlayerStats.FoundTraps));
+        Assert.Contains("caught 1 | owl (0.0, 0.8) | hammocks 1 tubes 1 boxes 1", Run("2"));
+        Assert.Null(GameObject.Find("owl_debris_4"));
+        Assert.Null(GameObject.Find("TubeLying"));
+    }
+
+    [Fact]
+    public void TimeUp_TheEndingShowsLoseOrWin_ItsButtonGoesBackToTheMenu() {
+        Run("NewGame", "0.02 Pause=1");
+        PlayerPrefs.SetFloat("RemainingTime", 1);
+        Run("ResumeGame", "0.8");
+        Assert.Equal("ending: Lose", Run("0.2"));
+        Assert.Equal("menu: NewGame ResumeGame DeleteSavedData", Run("Load"));
+        PlayerPrefs.SetInt(Constants.GetString(Constants.PlayerStats.Score), Constants.MinFerretsToWin);
+        Assert.Equal("ending: Win", Run("ResumeGame"));
+    }
+
+    [Fact]
+    public void Tutorial_FlashesItsPictureAndTextWhenTheOwlEnters_FadesAfterItsTimeout() {
+        TutorialTrigger sign = null;
+        Run("NewGame", "1.8 Horizontal=-1");
+        sign = Find<TutorialTrigger>();
+        Assert.Equal(Color.clear, sign.helpImg.color);
+        Run("0.3 Horizontal=-1", "0.7");
+        Assert.True(sign.helpImg.color.a > 0 && sign.textContainer.color.a > 0);
+        Assert.Equal("Walk beside a trap\nand press Action", sign.textContainer.text);
+        Run("3.5");
+        Assert.True(sign.helpImg.color.a < 0.05f && sign.textContainer.color.a < 0.05f);
+    }
+
+    [Fact]
+    public void Scenery_BobsFliesTurnsAndHangsItsRopes() {
+        Run("NewGame");
+        Transform cloud = GameObject.Find("Cloud").transform, butterfly = GameObject.Find("Butterfly").transform;
+        Vector3 from = butterfly.position;
+        float turned = GameObject.Find("Sun").transform.eulerAngles.z;
+        Run("1.5");
+        Assert.InRange(cloud.position.y, 7.2f, 7.3f);
+        Assert.NotEqual(from, butterfly.position);
+        Assert.Equal(turned + 75, GameObject.Find("Sun").transform.eulerAngles.z, 0);
+        Vector3[] rope = GameObject.Find("Rope").GetComponent<LineRenderer>().positions;
+        Assert.True(rope[0] == new Vector3(-13, 6) && rope[4] == new Vector3(-10, 6) && rope[2].y < 5.1f);
+        Assert.Equal(new[] { new Vector3(8, 7), new Vector3(9, 4) }, GameObject.Find("Vine").GetComponent<LineRenderer>().positions);
+    }
 }
