@@ -193,6 +193,9 @@ public class JobTests : GameTest {
     [Fact]
     public void TimeUp_TheEndingShowsLoseOrWin_ItsButtonGoesBackToTheMenu() {
         Run("NewGame", "0.02 Pause=1");
+        float left = GameManager.Instance.GetRemainingTime();
+        Run("3");
+        Assert.Equal(left, GameManager.Instance.GetRemainingTime());
         PlayerPrefs.SetFloat("RemainingTime", 1);
         Run("ResumeGame", "0.8");
         Assert.Equal("ending: Lose", Run("0.2"));
