@@ -94,7 +94,6 @@ namespace UnityEngine {
         public static T[] FindObjectsOfType<T>() where T : Object {
             return Host.Scene().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
         }
-        public override string ToString() { return name; }
     }
 
     public sealed class GameObject : Object {
@@ -110,7 +109,6 @@ namespace UnityEngine {
             Host.all.Add(this);
             foreach (Type t in types.Where(t => !typeof(Transform).IsAssignableFrom(t))) AddComponent(t);
         }
-        public GameObject() : this("New Game Object") { }
 
         internal Component Attach(Component c) {
             c.go = this;

@@ -26,7 +26,6 @@ namespace UnityEngine {
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         public override bool Equals(object o) { return o is Vector2 && this == (Vector2)o; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode(); }
-        public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
     public struct Vector3 {
