@@ -204,7 +204,7 @@ public static class Scenes {
         g.layer = LayerMask.NameToLayer("Traps");
         Draw(g);
         Animator animator = g.AddComponent<Animator>();
-        Box(g, 1.2f, typeof(T) == typeof(HammockTrap) ? 2.2f : 1.2f, true);
+        Box(g, typeof(T) == typeof(TubeTrap) ? 1.6f : 1.2f, typeof(T) == typeof(HammockTrap) ? 2.2f : 1.2f, true);
         T trap = g.AddComponent<T>();
         trap.destroyIfFound = lying;
         trap.collectSFX = new AudioClip();
@@ -212,7 +212,6 @@ public static class Scenes {
             ((HammockTrap)(Trap)trap).SnoozeFX = Effect("Snooze");
         } else if (trap is TubeTrap) {
             TubeTrap tube = (TubeTrap)(Trap)trap;
-            g.GetComponent<BoxCollider2D>().size = new Vector2(1.6f, 1.2f);
             tube.leftEntrance = Make("LeftEntrance", -1.5f, 0, g.transform).transform;
             tube.rightEntrance = Make("RightEntrance", 1.5f, 0, g.transform).transform;
             animator.states["EnteredFromLeft"] = "Base Layer.TubeTrapAnim_passFromLeft";

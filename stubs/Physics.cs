@@ -11,7 +11,7 @@ namespace UnityEngine {
         internal Vector2 Min { get { return (Vector2)transform.position - Extents; } }
         internal Vector2 Max { get { return (Vector2)transform.position + Extents; } }
         Vector2 Extents { get { Vector3 s = transform.lossyScale; return new Vector2(Size.x * Math.Abs(s.x), Size.y * Math.Abs(s.y)) / 2; } }
-        internal bool Live { get { return enabled && !destroyed && go.inScene && go.activeInHierarchy; } }
+        internal bool Live { get { return enabled && !destroyed && go.activeInHierarchy; } }
         internal bool Overlaps(Collider2D o) {
             return Min.x < o.Max.x && o.Min.x < Max.x && Min.y < o.Max.y && o.Min.y < Max.y;
         }
