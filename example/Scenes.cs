@@ -97,8 +97,10 @@ public static class Scenes {
         GameObject hearts = Effect("Hearts");
         Ferret("FerretA", -4, 0.3f, false, 4, present, hearts, Node("A0", -9, 0.3f, PathNode.NodeAction.Walk, true),
             Node("A1", -7.5f, 0.3f, PathNode.NodeAction.Wait, false, "1"), Node("A2", -3.5f, 0.3f, PathNode.NodeAction.Walk));
-        Ferret("FerretB", 3, 0.3f, true, 4, present, hearts, Node("B0", 3, 0.3f, PathNode.NodeAction.Walk, true),
-            Node("B1", 6, 0.3f, PathNode.NodeAction.Climb), Node("B2", 6, 4, PathNode.NodeAction.Walk), Node("B3", 9, 0.3f, PathNode.NodeAction.Walk));
+        PathNode[] loop = { Node("B0", 3, 0.3f, PathNode.NodeAction.Walk, true), Node("B1", 6, 0.3f, PathNode.NodeAction.Climb),
+            Node("B2", 6, 4, PathNode.NodeAction.Walk), Node("B3", 9, 0.3f, PathNode.NodeAction.Walk) };
+        Ferret("FerretB", 3, 0.3f, true, 4, present, hearts, loop);
+        Ferret("FerretD", 2.4f, 0.3f, true, 4, present, hearts, loop);
         Ferret("FerretC", -4, 4.05f, false, 1, present, hearts, Node("C0", -6.5f, 4.05f, PathNode.NodeAction.Walk, true),
             Node("C1", -1.5f, 4.05f, PathNode.NodeAction.Walk));
 

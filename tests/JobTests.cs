@@ -102,8 +102,8 @@ public class JobTests : GameTest {
         PlayUntil("Look at the map");
         Assert.Null(GameObject.Find("FerretC"));
         Assert.Equal("FerretC;", PlayerPrefs.GetString(Constants.GetString(Constants.WorldStats.Scared, 1)));
-        Assert.Equal(2, Pref(Constants.WorldStats.MaxToCatch));
-        Assert.Contains("/<color=#AA1111A8>2", Text(Find<MapElement>().transform.Find("ferretsCaught").gameObject));
+        Assert.Equal(3, Pref(Constants.WorldStats.MaxToCatch));
+        Assert.Contains("/<color=#AA1111A8>3", Text(Find<MapElement>().transform.Find("ferretsCaught").gameObject));
         Run("0.02 Pause=1", "ResumeGame");
         Assert.Null(GameObject.Find("FerretC"));
     }
@@ -114,7 +114,7 @@ public class JobTests : GameTest {
         Assert.False(Ferret("FerretB") == null || GameObject.Find("FerretA") != null);
         Assert.True(GameObject.Find("Posts").GetComponentInChildren<HammockTrap>().tripped);
         Assert.Contains("caught 0", status);
-        Assert.Contains("caught 1", PlayUntil("Lay the box", "FerretA sleeps"));
+        Assert.Contains("caught 1", PlayUntil("Lay the tube", "FerretA sleeps"));
         Assert.Equal(1, Stats.nHammocks);
         Assert.Equal(1, Pref(Constants.PlayerStats.Score));
         Assert.Equal(1, Pref(Constants.WorldStats.Caught));
@@ -149,7 +149,7 @@ public class JobTests : GameTest {
         Assert.Equal(90, tile.transform.rotation.eulerAngles.y, 0);
         Run("1 ShowMap=1 Horizontal=1");
         Assert.Equal(0, tile.transform.rotation.eulerAngles.y, 0);
-        Assert.Equal("<color=#2869EAA8>0</color>/<color=#2869EAA8>3</color>", Text(tile.transform.Find("ferretsCaught").gameObject));
+        Assert.Equal("<color=#2869EAA8>0</color>/<color=#2869EAA8>4</color>", Text(tile.transform.Find("ferretsCaught").gameObject));
         Assert.Equal(Owl.transform.position.x / 7.5f * 0.5f, tile.transform.Find("player_mapicon").GetComponent<RectTransform>().anchoredPosition.x, 2);
         Assert.NotEqual(Color.white, tile.transform.Find("Border").GetComponent<Image>().color);
         Run("0.5");
@@ -168,7 +168,7 @@ public class JobTests : GameTest {
         for (int i = 0; i < 100 && PlayerPrefs.GetInt("Level1_Goat") == 0; i++) Run("0.02");
         Assert.Equal(1, PlayerPrefs.GetInt("Level1_Goat"));
         Assert.All(Object.FindObjectsOfType<FerretController>(), f => Assert.Equal(FerretController.MindState.Celebrating, f.mindState));
-        Assert.Equal(3, Object.FindObjectsOfType<PresentThrower>().Length);
+        Assert.Equal(4, Object.FindObjectsOfType<PresentThrower>().Length);
 
         Run("2.1");
         Assert.NotNull(GameObject.Find("Goat_trophies"));

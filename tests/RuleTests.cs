@@ -50,7 +50,7 @@ public class RuleTests : GameTest {
     [Fact]
     public void MapTile_MaximumLoweredTurnsRed_AllCaughtTurnsGreen() {
         PlayUntil("Look at the map");
-        Assert.Equal("<color=#11AA11A8>2</color>/<color=#AA1111A8>2</color>",
+        Assert.Equal("<color=#11AA11A8>3</color>/<color=#AA1111A8>3</color>",
             Text(Find<MapElement>().transform.Find("ferretsCaught").gameObject));
     }
 
@@ -73,7 +73,7 @@ public class RuleTests : GameTest {
     public void TubeTrap_PassesOneFerretThroughToItsOtherEnd_HoldsTwo() {
         Run("NewGame");
         TubeTrap tube = Lay(1, -6, 0).GetComponent<TubeTrap>();
-        FerretController a = Ferret("FerretA"), b = Ferret("FerretB");
+        FerretController a = Ferret("FerretA"), b = Ferret("FerretB"), d = Ferret("FerretD");
         bool inside = false;
         for (int i = 0; i < 100 && !(inside && a.gameObject.activeSelf); i++) {
             Run("0.02");
@@ -82,11 +82,14 @@ public class RuleTests : GameTest {
         Assert.Equal(-7.5, a.transform.position.x, 1);
         Assert.False(tube.tripped || tube.caught > 0);
 
-        tube.Trip(a.gameObject);
-        tube.Trip(b.gameObject);
+        Object.Destroy(tube.gameObject);
+        Run("2.4 Horizontal=-1", "0.02 Action=1", "0.5 Horizontal=-1", "0.02 Action=1", "3.7 Horizontal=1", "0.5", "0.02 LayTubeTrap=1", "0.9 Horizontal=-1");
+        tube = Find<TubeTrap>();
+        for (int i = 0; i < 300 && !tube.tripped; i++) Run("0.02");
         Run("1");
-        Assert.True(tube.tripped && !a.gameObject.activeSelf && !b.gameObject.activeSelf);
-        Assert.Contains("caught 2", Run("1.2 Horizontal=-1", "0.1"));
+        Assert.True(tube.tripped && tube.caught == 2 && !b.gameObject.activeSelf && !d.gameObject.activeSelf);
+        string status = Run("1 Horizontal=1");
+        Assert.True(status.Contains("caught 2") && status.Contains("tubes 1"), status);
     }
 
     [Fact]

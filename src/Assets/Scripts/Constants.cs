@@ -4,7 +4,7 @@ public static class Constants {
 	public const int MinFerretsToWin = 2;
 
 	/* ferrets placed in each level, from level 1 on */
-	private static int[] maxFerretsOnMap = { 3 };
+	private static int[] maxFerretsOnMap = { 4 };
 
 	public enum WorldStats {
 		Caught,
