@@ -1,5 +1,6 @@
 // The host's part that Unity's scenes and prefabs did: what each of the game's three scenes holds, built in code,
 // with blank sprites and silent sounds. Level 1's layout is drawn in README.md.
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -73,10 +74,10 @@ public static class Scenes {
             new[] { "Ground", "0", "-0.5", "40", "1" }, new[] { "WallLeft", "-20.25", "4", "0.5", "8" },
             new[] { "WallRight", "20.25", "4", "0.5", "8" }, new[] { "GoatWall", "11", "1", "0.5", "2" },
             new[] { "Ledge", "-4", "3.5", "6", "0.5" } }) {
-            GameObject g = Make(s[0], float.Parse(s[1]), float.Parse(s[2]));
+            GameObject g = Make(s[0], float.Parse(s[1], CultureInfo.InvariantCulture), float.Parse(s[2], CultureInfo.InvariantCulture));
             g.tag = "World";
             g.layer = LayerMask.NameToLayer("ground");
-            Box(g, float.Parse(s[3]), float.Parse(s[4]), false);
+            Box(g, float.Parse(s[3], CultureInfo.InvariantCulture), float.Parse(s[4], CultureInfo.InvariantCulture), false);
         }
         Owl();
         Trap<BoxTrap>("BoxLying", -12, 0, true);

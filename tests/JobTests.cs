@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,6 +23,7 @@ public class JobTests : GameTest {
 
     [Fact]
     public void Owl_WalksFlapsTwiceBeforeLanding_WallsStopIt_StartsAtTheSavedSpawnPoint() {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma for the decimal point builds the same level
         Run("NewGame", "0.5", "1 Horizontal=1");
         Assert.Equal(5, Owl.transform.position.x, 0);
         Assert.Equal(0.78, Owl.transform.position.y, 1);
@@ -60,11 +62,19 @@ public class JobTests : GameTest {
         Run("0.1 LayHammockTrap=1");
         Assert.NotNull(GameObject.Find("Posts").transform.Find("Hammock(Clone)"));
         Assert.Equal(Color.gray, controls.Find("Hammock_btn").GetComponent<Image>().color);
+        // Picking it up again hides the key and shows Z at once; both fades end.
+        Run("0.6", "0.02 Action=1", "1");
+        popup.GetComponent<SpriteRenderer>().color = Color.red;
+        Run("0.1");
+        Assert.Equal(Color.red, popup.GetComponent<SpriteRenderer>().color);
+        Stats.nHammocks = 2; // a full post takes no second hammock
+        Run("0.1 LayHammockTrap=1", "0.6", "0.1 LayHammockTrap=1");
+        Assert.Equal(1, Stats.nHammocks);
 
         Run("1 Horizontal=1", "0.6", "0.02 LayTubeTrap=1", "0.6", "0.02 LayBoxTrap=1", "0.1");
         Vector3 under = new Vector3(Owl.transform.position.x, 0);
         Assert.True(GameObject.Find("Tube(Clone)").transform.position == under && GameObject.Find("Box(Clone)").transform.position == under);
-        Assert.Equal(new[] { 0, 0, 0 }, new[] { Stats.nHammocks, Stats.nTubes, Stats.nBoxes });
+        Assert.Equal(new[] { 1, 0, 0 }, new[] { Stats.nHammocks, Stats.nTubes, Stats.nBoxes });
     }
 
     [Fact]
@@ -106,6 +116,12 @@ public class JobTests : GameTest {
         Assert.Contains("/<color=#AA1111A8>3", Text(Find<MapElement>().transform.Find("ferretsCaught").gameObject));
         Run("0.02 Pause=1", "ResumeGame");
         Assert.Null(GameObject.Find("FerretC"));
+
+        // FerretB, on its way back to node 0 of its loop, meets the owl: it runs back along the loop.
+        Run("0.02 Pause=1", "NewGame", "3.2", "0.6 Horizontal=1");
+        FerretController b = Ferret("FerretB");
+        for (int i = 0; i < 100 && !b.IsScared(); i++) Run("0.02");
+        Assert.Equal(b.path.Length - 1, b.curNode);
     }
 
     [Fact]

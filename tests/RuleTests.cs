@@ -67,6 +67,8 @@ public class RuleTests : GameTest {
         Assert.True(b.gameObject.activeSelf && box.broken);
         Run("0.7 Horizontal=1", "0.5");
         Assert.Equal(0, Stats.getScore());
+        box.Collect(); // it let its ferret go, so it has none to hand in
+        Assert.Equal(0, Pref(Constants.WorldStats.Caught));
     }
 
     [Fact]

@@ -92,10 +92,10 @@ public class FerretController : MonoBehaviour {
 
     
     int NextNode() {
-        return Mathf.Abs((curNode + nextNode)%path.Length);
+        return (curNode + nextNode + path.Length)%path.Length;
     }
     int PrevNode() {
-        return Mathf.Abs((curNode - nextNode)%path.Length);
+        return (curNode - nextNode + path.Length)%path.Length;
     }
 
     void VisitNode(int node) {
@@ -125,7 +125,7 @@ public class FerretController : MonoBehaviour {
                     //if i'm scared, DO NOT BOTHER WAITING
                 } else if (mindState != MindState.Waiting) {
                     mindState = MindState.Waiting;
-                    waitTime = float.Parse(path[node].parameters);
+                    waitTime = float.Parse(path[node].parameters, System.Globalization.CultureInfo.InvariantCulture);
                 } else {
                     waitTime -= Time.deltaTime;
                     if (waitTime <= 0f) {

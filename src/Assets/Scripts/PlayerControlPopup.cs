@@ -44,7 +44,7 @@ public class PlayerControlPopup : MonoBehaviour {
 	}
 
 	private IEnumerator FadeTo(Color target) {
-		if(fading) {
+		while(fading) {
 			yield return new WaitForFixedUpdate();
 		}
 		fading = true;

@@ -38,6 +38,7 @@ public class TrapLaying : MonoBehaviour {
 				lastLaidTrap = 0;
 				RemoveMarker();
 				stats.nHammocks--;
+				canPlaceHammock = false;
 			}
 		} else if(Input.GetAxisRaw("LayTubeTrap") > 0 && lastLaidTrap >= layTrapDelay && stats.nTubes > 0) {
 			RaycastHit2D hit = Physics2D.Raycast(transform.position, -Vector2.up, 1.8f, 1 << LayerMask.NameToLayer("ground"));

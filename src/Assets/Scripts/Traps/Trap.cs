@@ -101,6 +101,7 @@ public class Trap:MonoBehaviour
             prey.SetActive(true);
             caught--;
         }
+        caughtPrey.Clear();
     }
 
     protected virtual void DestroyIfFound(GameObject root)
