@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -9,13 +10,15 @@ using Object = UnityEngine.Object;
 
 // Each test begins from a clean world and empty PlayerPrefs, started as the example starts.
 public abstract class GameTest : IDisposable {
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
+
     protected GameTest() {
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "owl-prefs-" + Guid.NewGuid() + ".txt");
         Host.Reset();
         Game.Start();
     }
 
-    public void Dispose() { File.Delete(PlayerPrefs.path); }
+    public void Dispose() { File.Delete(PlayerPrefs.path); CultureInfo.CurrentCulture = culture; }
 
     protected static string Run(params string[] commands) {
         string status = null;
