@@ -1,6 +1,5 @@
 // The host's part that Unity's scenes and prefabs did: what each of the game's three scenes holds, built in code,
 // with blank sprites and silent sounds. Level 1's layout is drawn in README.md.
-using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -68,17 +67,20 @@ public static class Scenes {
         Make("MainMenuButton", 0, -2, e.transform).AddComponent<LoadMainMenu>();
     }
 
+    static void Wall(string name, float x, float y, float width, float height) {
+        GameObject g = Make(name, x, y);
+        g.tag = "World";
+        g.layer = LayerMask.NameToLayer("ground");
+        Box(g, width, height, false);
+    }
+
     static void Level() {
         Make("Main Camera", 0, 3).AddComponent<Camera>().tag = "MainCamera";
-        foreach (string[] s in new[] {
-            new[] { "Ground", "0", "-0.5", "40", "1" }, new[] { "WallLeft", "-20.25", "4", "0.5", "8" },
-            new[] { "WallRight", "20.25", "4", "0.5", "8" }, new[] { "GoatWall", "11", "1", "0.5", "2" },
-            new[] { "Ledge", "-4", "3.5", "6", "0.5" } }) {
-            GameObject g = Make(s[0], float.Parse(s[1], CultureInfo.InvariantCulture), float.Parse(s[2], CultureInfo.InvariantCulture));
-            g.tag = "World";
-            g.layer = LayerMask.NameToLayer("ground");
-            Box(g, float.Parse(s[3], CultureInfo.InvariantCulture), float.Parse(s[4], CultureInfo.InvariantCulture), false);
-        }
+        Wall("Ground", 0, -0.5f, 40, 1);
+        Wall("WallLeft", -20.25f, 4, 0.5f, 8);
+        Wall("WallRight", 20.25f, 4, 0.5f, 8);
+        Wall("GoatWall", 11, 1, 0.5f, 2);
+        Wall("Ledge", -4, 3.5f, 6, 0.5f);
         Owl();
         Trap<BoxTrap>("BoxLying", -12, 0, true);
         Trap<TubeTrap>("TubeLying", -14.5f, 0, true);
