@@ -96,13 +96,13 @@ public class PlayerMovement : MonoBehaviour {
 
 	private void UpdateHealth() {
 		if(health < maxHealth) {
-			spriteRenderer.material.SetColor("_Color", Color.Lerp(Color.red, Color.white, (float) health / (float) maxHealth));
+			spriteRenderer.material.SetColor("_Color", Color.Lerp(Color.red, Color.white, (float) health / maxHealth));
 			if(damageTimer <= 0)
 				health = health < maxHealth ? health + 2 : maxHealth;
 			else
 				damageTimer -= Time.deltaTime;
 
-			SmokeFX.emissionRate = Mathf.Lerp(30f, 0f, (float) health / (float) maxHealth);
+			SmokeFX.emissionRate = Mathf.Lerp(30f, 0f, (float) health / maxHealth);
 		}
 	}
 

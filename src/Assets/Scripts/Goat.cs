@@ -198,7 +198,7 @@ public class Goat : MonoBehaviour {
         ActivateLaser();
         laserBeam.SetPosition(0, beamSource.position);
         for (int i = 1; i < beamVertexCount; i++) {
-            Vector3 new_point = Vector3.Lerp(beamSource.position, point, (float)i/(float)beamVertexCount) + new Vector3(0f, 0.04f*Mathf.Sin(-48*Time.time-4.5f*i), 0f);
+            Vector3 new_point = Vector3.Lerp(beamSource.position, point, (float)i/beamVertexCount) + new Vector3(0f, 0.04f*Mathf.Sin(-48*Time.time-4.5f*i), 0f);
             laserBeam.SetPosition(i, new_point);
         }
         laserBeam.SetPosition(beamVertexCount-1, point);

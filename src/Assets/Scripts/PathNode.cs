@@ -21,6 +21,6 @@ public class PathNode : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        position = (Vector2)transform.position;
+        position = transform.position;
 	}
 }

@@ -68,7 +68,7 @@ public class Trap:MonoBehaviour
         float flightTime = .25f;
         Vector3 startPos = transform.root.position;
         Vector3 startScale = transform.root.localScale;
-        Vector3 playerPos = (Vector3)Singleton<GameManager>.Instance.GetPlayerPosition();
+        Vector3 playerPos = Singleton<GameManager>.Instance.GetPlayerPosition();
 
         Destroy(gameObject.GetComponent<Collider2D>());
         Destroy(gameObject.GetComponent<Rigidbody2D>());
@@ -77,7 +77,7 @@ public class Trap:MonoBehaviour
         {
             transform.root.position = Vector3.Lerp(transform.root.position, playerPos, t / flightTime);
             transform.root.localScale = Vector3.Lerp(startScale, Vector3.zero, t / flightTime);
-            playerPos = (Vector3)Singleton<GameManager>.Instance.GetPlayerPosition();
+            playerPos = Singleton<GameManager>.Instance.GetPlayerPosition();
 
             t += Time.deltaTime;
             yield return new WaitForFixedUpdate();
