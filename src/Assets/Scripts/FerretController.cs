@@ -33,7 +33,7 @@ public class FerretController : MonoBehaviour {
     public int curNode;
     public int maxScares = 4;
 
-    private int nextNode = 1;
+    private int direction = 1;
     private bool facingRight = true;
 
     public float climbSpeed = 0.05f;
@@ -69,7 +69,7 @@ public class FerretController : MonoBehaviour {
         RaycastHit2D raycastHit = Physics2D.Raycast(transform.position + new Vector3(0f,0.5f,0f), facingRight ? Vector2.right : -Vector2.right, 3f, 1<<LayerMask.NameToLayer("Player"));
         if (raycastHit && mindState != MindState.Scared) {
             thoughtBubble.color = Color.Lerp(Color.red, Color.yellow, (maxScares-1f)/4f);
-            nextNode *= -1;
+            direction *= -1;
             curNode = NextNode();
             mindState = MindState.Scared;
             maxScares--;
@@ -92,10 +92,10 @@ public class FerretController : MonoBehaviour {
 
     
     int NextNode() {
-        return (curNode + nextNode + path.Length)%path.Length;
+        return (curNode + direction + path.Length)%path.Length;
     }
     int PrevNode() {
-        return (curNode - nextNode + path.Length)%path.Length;
+        return (curNode - direction + path.Length)%path.Length;
     }
 
     void VisitNode(int node) {
@@ -140,8 +140,8 @@ public class FerretController : MonoBehaviour {
         }
 
         if (!loop) {
-            if (node + nextNode < 0 || node + nextNode >= path.Length) {
-                nextNode *= -1;
+            if (node + direction < 0 || node + direction >= path.Length) {
+                direction *= -1;
             }
         }
         curNode = NextNode();
@@ -185,7 +185,7 @@ public class FerretController : MonoBehaviour {
         }
         mindState = MindState.Default;
 
-        nextNode *= -1;
+        direction *= -1;
     }
 
     void OnTriggerEnter2D(Collider2D coll) {
@@ -237,8 +237,8 @@ public class FerretController : MonoBehaviour {
 
             animator.SetTrigger("goatKill");
 
-            GameObject new_fs = (GameObject)Instantiate(heart_FX, thoughtBubble.transform.position, Quaternion.identity);
-            new_fs.transform.parent = transform.GetChild(0);
+            GameObject newHeart = (GameObject)Instantiate(heart_FX, thoughtBubble.transform.position, Quaternion.identity);
+            newHeart.transform.parent = transform.GetChild(0);
             mindState = MindState.Celebrating;
 
             //throw a present?

@@ -148,20 +148,20 @@ public class Goat : MonoBehaviour {
         }
 
         if (roundTimer >= 0f) {
-            RaycastHit2D rChit;
-            if (rChit = Physics2D.Raycast(transform.position, new Vector2(dir.x, dir.y), 1000, layerMask)) {
-                if (rChit.collider.tag == "Player") {
-                    LaserAtPoint(rChit.point);
+            RaycastHit2D hit;
+            if (hit = Physics2D.Raycast(transform.position, new Vector2(dir.x, dir.y), 1000, layerMask)) {
+                if (hit.collider.tag == "Player") {
+                    LaserAtPoint(hit.point);
                     trackingPlayer = true;
                     lastTrackingHit = trackingLossTime;
-                    PlayerMovement player = rChit.transform.gameObject.GetComponent<PlayerMovement>();
+                    PlayerMovement player = hit.transform.gameObject.GetComponent<PlayerMovement>();
                     player.Hurt( beamDamage, gameObject );
                 } else {
                     if (!trackingPlayer) {
                         DeactivateLaser();
                     } else {
                         //no longer hitting the player? Bring back that laser!
-                        LaserAtPoint( rChit.point );
+                        LaserAtPoint( hit.point );
                         if (beam_end.gameObject.activeSelf) {
                             beam_end.localScale = Vector3.Lerp( Vector3.zero, Vector3.one, lastTrackingHit/trackingLossTime );
                             beam_end.GetComponent<Animator>().SetTrigger("FadeOut");
