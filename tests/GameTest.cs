@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -10,15 +9,13 @@ using Object = UnityEngine.Object;
 
 // Each test begins from a clean world and empty PlayerPrefs, started as the example starts.
 public abstract class GameTest : IDisposable {
-    readonly CultureInfo culture = CultureInfo.CurrentCulture;
-
     protected GameTest() {
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "owl-prefs-" + Guid.NewGuid() + ".txt");
         Host.Reset();
         Game.Start();
     }
 
-    public void Dispose() { File.Delete(PlayerPrefs.path); CultureInfo.CurrentCulture = culture; }
+    public void Dispose() { File.Delete(PlayerPrefs.path); }
 
     protected static string Run(params string[] commands) {
         string status = null;

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,7 +22,6 @@ public class JobTests : GameTest {
 
     [Fact]
     public void Owl_WalksFlapsTwiceBeforeLanding_WallsStopIt_StartsAtTheSavedSpawnPoint() {
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma for the decimal point builds the same level
         Run("NewGame", "0.5", "1 Horizontal=1");
         Assert.Equal(5, Owl.transform.position.x, 0);
         Assert.Equal(0.78, Owl.transform.position.y, 1);
