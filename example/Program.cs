@@ -51,7 +51,7 @@ public static class Game {
         if (ending != null) return "ending: " + (ending.WinUI.activeSelf ? "Win" : ending.LoseUI.activeSelf ? "Lose" : "");
         PlayerStatsUI ui = Object.FindObjectOfType<PlayerStatsUI>();
         GameObject owl = GameObject.FindWithTag("Player");
-        PlayeStats stats = owl.GetComponent<PlayeStats>();
+        PlayerStats stats = owl.GetComponent<PlayerStats>();
         return string.Format(CultureInfo.InvariantCulture, "{0} | time {1} | caught {2} | owl ({3:F1}, {4:F1}) | hammocks {5} tubes {6} boxes {7} | ferrets left {8}",
             Application.loadedLevelName, ui == null ? "" : ui.txtCountDownParent.GetComponent<UnityEngine.UI.Text>().text,
             ui == null ? "" : ui.txtFerretCountParent.GetComponent<UnityEngine.UI.Text>().text, owl.transform.position.x, owl.transform.position.y,

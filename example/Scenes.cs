@@ -158,7 +158,7 @@ public static class Scenes {
         footCollider.enabled = false;
         foot.AddComponent<Rigidbody2D>().gravityScale = 0;
 
-        owl.AddComponent<PlayeStats>().playerStatsUI = Hud();
+        owl.AddComponent<PlayerStats>().playerStatsUI = Hud();
         TrapLaying laying = owl.AddComponent<TrapLaying>();
         laying.traps = new[] { Trap<HammockTrap>("Hammock", 0, 0, false), Trap<TubeTrap>("Tube", 0, 0, false), Trap<BoxTrap>("Box", 0, 0, false) };
         foreach (GameObject trap in laying.traps) Host.Prefab(trap);

@@ -33,7 +33,7 @@ public abstract class GameTest : IDisposable {
     }
 
     protected static GameObject Owl { get { return GameObject.FindWithTag("Player"); } }
-    protected static PlayeStats Stats { get { return Owl.GetComponent<PlayeStats>(); } }
+    protected static PlayerStats Stats { get { return Owl.GetComponent<PlayerStats>(); } }
     protected static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
     protected static FerretController Ferret(string name) { return GameObject.Find(name).GetComponent<FerretController>(); }
     protected static int Pref(Constants.PlayerStats stat) { return PlayerPrefs.GetInt(Constants.GetString(stat)); }

@@ -88,7 +88,7 @@ public class GameManager : Singleton<GameManager> {
 				ferret.Celebrate(goat);
 		}
 
-		PlayeStats stats = player.GetComponent<PlayeStats>();
+		PlayerStats stats = player.GetComponent<PlayerStats>();
 		int foundTraps = (stats.foundHammock ? 1 : 0) | (stats.foundTube ? 2 : 0) | (stats.foundBox ? 4 : 0);
 		PlayerPrefs.SetInt(Constants.GetString(Constants.PlayerStats.FoundTraps), foundTraps);
 		PlayerPrefs.SetInt(Constants.GetString(Constants.PlayerStats.Orientation), movement.GetOrientation());

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PlayeStats : MonoBehaviour {
+public class PlayerStats : MonoBehaviour {
 	public GameObject playerStatsUI;
 	private PlayerStatsUI statsUI;
 	public PlayerStatsUI UI {

@@ -21,11 +21,11 @@ public class TrapLaying : MonoBehaviour {
 	}
 	private Transform canPlaceHammockAt;
 
-	PlayeStats stats;
+	PlayerStats stats;
 	PlayerControlPopup controlPopup;
 
 	void Start() {
-		stats = gameObject.GetComponent<PlayeStats>();
+		stats = gameObject.GetComponent<PlayerStats>();
 		controlPopup = gameObject.GetComponentInChildren<PlayerControlPopup>();
 	}
 	
